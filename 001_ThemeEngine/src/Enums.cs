@@ -38,7 +38,8 @@ namespace ThemeEngine
         Gif,
         PngAnimation,
         TextGraphicGrData,
-        GraphC2TextC2DataC1
+        GraphC2TextC2DataC1,
+        D2C2
     }
     /// <summary>
     /// Numbers are explicit; keep them stable, because changing one alters any value stored or cast

@@ -1252,7 +1252,7 @@ namespace ThemeEngine
                     {
                         foreach (Theme temp2 in temp.ThemeList)
                         {
-                            ClearBitmap(temp2.GraphList, temp.ThemeType == ThemeTypes.Template);
+                            ClearBitmap(temp2.GraphList, temp2.ThemeType == ThemeTypes.Template);
                         }
                     }
                 }

@@ -149,6 +149,7 @@ namespace ThemeEngine.Contr
 						AllColors.Clear();
 						var list = StartInitByThread(StyleType, SenSorType, StyleInfo);
 						Task.WaitAll(list.ToArray());
+						WriteTempFile();
 						act(true);
 					}
 					catch (Exception)

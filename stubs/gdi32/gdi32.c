@@ -1,0 +1,20 @@
+/*
+ * Stand-in for the one Windows gdi32 call the theme engine makes, AddFontMemResourceEx, for
+ * running under Mono on Linux (ThemeEngine.dll.config maps gdi32.dll to this library). Windows
+ * registers the font with GDI there; here nothing needs it, so it only answers as Windows does:
+ * a non-zero handle and a count of one for a non-empty buffer, zero otherwise.
+ */
+#include <stddef.h>
+#include <stdint.h>
+
+void *AddFontMemResourceEx(void *pFileView, uint32_t cjSize, void *pvReserved, uint32_t *pNumFonts)
+{
+    (void)pvReserved;
+    if (pFileView == NULL || cjSize == 0)
+    {
+        if (pNumFonts != NULL) *pNumFonts = 0;
+        return NULL;
+    }
+    if (pNumFonts != NULL) *pNumFonts = 1;
+    return pFileView;
+}
