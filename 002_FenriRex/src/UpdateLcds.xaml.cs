@@ -327,10 +327,8 @@ namespace FenriRex
                 {
                     var reg = usbRegistry as LibUsbDotNet.WinUsb.WinUsbRegistry;
                     if (reg == null) continue;
-                    // This presence check uses a different product id range from GetFlexLcds. A
-                    // connected device with another id can therefore enable the buttons, yet the
-                    // scan then finds nothing.
-                    if (reg != null && reg.Pid >= 0x101 && reg.Pid <= 0x108) { return true; }
+                    // The same two product ids as the scan in GetFlexLcds: only the LCD modules.
+                    if (reg != null && (reg.Pid == 0XA018 || reg.Pid == 0XA019)) { return true; }
                 }
                 catch (Exception exception)
                 {
@@ -637,7 +635,16 @@ namespace FenriRex
 
         private void btnRebootL3_Click(object sender, RoutedEventArgs e)
         {
-
+            Task.Run(() =>
+            {
+                if (StopService("LConnectServiceWatcher", false) && StopService("LConnectService", false))
+                {
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        lbUpdateInfo.Items.Add(msgArr[22]);
+                    }));
+                }
+            });
         }
     }
 }
