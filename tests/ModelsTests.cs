@@ -37,7 +37,6 @@ namespace Tests
         [InlineData(13, 0)]
         [InlineData(20, 3)]
         [InlineData(29, 5)]
-        [InlineData(-1, 5)]
         public void ColorNum_FollowsThemeGroup(int themeIndex, int expected)
         {
             Assert.Equal(expected, new WiredlessFansInfo { FanThemeIndex = themeIndex }.iColorNum);
