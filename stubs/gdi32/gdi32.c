@@ -1,8 +1,9 @@
 /*
  * Stand-in for the one Windows gdi32 call the theme engine makes, AddFontMemResourceEx, for
- * running under Mono on Linux (ThemeEngine.dll.config maps gdi32.dll to this library). Windows
- * registers the font with GDI there; here nothing needs it, so it only answers as Windows does:
- * a non-zero handle and a count of one for a non-empty buffer, zero otherwise.
+ * running under Mono on Linux (ThemeEngine.dll.config maps gdi32.dll to this library). On Windows
+ * the call registers the font with GDI; under Mono nothing reads that registration, so this only
+ * answers as Windows does: a non-zero handle and a count of one for a non-empty buffer, zero
+ * otherwise.
  */
 #include <stddef.h>
 #include <stdint.h>
