@@ -39,7 +39,7 @@ namespace Tests
         [Fact]
         public void SaveThenRead_KeepsItemsFontsAndData_AtThePathRead()
         {
-            var theme = new Theme(100, 80) { name = "t1", ModularType = ModularTypes.General, themePath = "elsewhere" };
+            var theme = new Theme(100, 80) { name = "t1", ModularType = ModularTypes.General, themePath = "elsewhere", IsRemovable = true };
             theme.GraphList.Add(Items.Text("Text", "StaticText", "CPU", Color.Red));
             var chart = new GraphLine(new M_Data("CPULOAD")) { FillColor = Color.Blue };
             chart.m_data.Value = "42";
@@ -51,6 +51,7 @@ namespace Tests
 
             Assert.Equal(path, read.themePath);
             Assert.Equal("t1", read.name);
+            Assert.True(read.IsRemovable);
             Assert.Equal(new[] { "Text", "Chart" }, read.GraphList.Select(o => o.TypeName));
             Assert.Equal(Items.Sans, read.GraphList[0].fontConfig.name);
             Assert.Equal(Color.Red.ToArgb(), read.GraphList[0].fontConfig.color.ToArgb());
@@ -113,6 +114,22 @@ namespace Tests
         }
 
         [Fact]
+        public void UpdateModular_ThemeWithoutTextItemsStillTakesDataColour()
+        {
+            var theme = new Theme(300, 300) { ModularType = ModularTypes.General };
+            GraphItem data = Items.Text("Data", "CPUTEMP", "45", Color.White);
+            theme.GraphList.Add(data);
+            UpdateSet set = Engine.GetModularSetting(theme);
+
+            set.DataSourceColor = Color.Lime;
+            Assert.Same(theme, Engine.UpdateModular(theme, set));
+            Assert.Equal(Color.Lime, data.fontConfig.color);
+            set.DataSourceColor = Color.Red;
+            Assert.Same(theme, Engine.UpdateModularNew(theme, set));
+            Assert.Equal(Color.Red, data.fontConfig.color);
+        }
+
+        [Fact]
         public void UpdateModular_CustomTextResizesThemeToItsText()
         {
             var theme = new Theme(10, 10) { ModularType = ModularTypes.CustomText };
@@ -155,6 +172,9 @@ namespace Tests
             Engine.UpdateModular(theme, set);
             Assert.Equal(ThemeEngine.Contr.SenSorTypes.FanRPM, ((GraphSensor)theme.GraphList[0]).senSorType);
             Assert.Equal("CPUFAN", theme.GraphList[0].m_data.DataName);
+            Assert.Same(theme, Engine.UpdateModular(theme, Engine.GetModularSetting(theme)));
+            Assert.Same(theme, Engine.UpdateModularNew(theme, Engine.GetModularSetting(theme)));
+            Assert.Equal(ThemeEngine.Contr.SenSorTypes.FanRPM, ((GraphSensor)theme.GraphList[0]).senSorType);
 
             set.FontSets[0].WireLessColors = colours.Take(3).ToList();
             Assert.Null(Engine.UpdateModular(theme, set));

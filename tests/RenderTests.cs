@@ -40,6 +40,14 @@ namespace Tests
             item.fontConfig.interval = 20;
             using (Bitmap bitmap = Draw(g => item.Render(g)))
                 Assert.True(RightmostOf(bitmap, Color.Red) >= plain + 40);
+
+            var right = Items.Text("Text", "StaticText", "W1W", Color.Red, 30);
+            right.posX = 150;
+            right.posY = 10;
+            right.fontConfig.alignment = new TextAlignment(2);
+            right.fontConfig.interval = 4;
+            using (Bitmap bitmap = Draw(g => right.Render(g)))
+                Assert.True(RightmostOf(bitmap, Color.Red) <= 150);
         }
 
         [Fact]
@@ -74,6 +82,24 @@ namespace Tests
             }
             using (Bitmap bitmap = Draw(g => item.Render3D(g, null, "D3")))
                 Assert.True(Items.Has(bitmap, Color.Red));
+            var pump = Items.Text("Text", "StaticText", "Pump", Color.Red, 30);
+            pump.posX = 0;
+            pump.posY = 0;
+            using (Bitmap bitmap = Draw(g => pump.Render3D(g, null, "D3")))
+                Assert.True(Items.Has(bitmap, Color.Red));
+        }
+
+        [Fact]
+        public void Dispose_LeavesSharedCachedFamilyToOtherItems()
+        {
+            var first = Items.Text("Text", "StaticText", "a", Color.Red);
+            var second = Items.Text("Text", "StaticText", "b", Color.Red);
+            first.fontConfig.name = second.fontConfig.name = "Noto Sans";
+            using (Draw(g => first.Render(g))) { }
+            first.Dispose();
+
+            using (Draw(g => second.Render(g))) { }
+            Assert.Equal("Noto Sans", second.font.Name);
         }
 
         [Fact]
@@ -101,6 +127,14 @@ namespace Tests
             finally
             {
                 M_Data.MaxVals.Remove("CPULOAD");
+            }
+
+            var filled = new GraphLine(new M_Data("CPUTEMP")) { posX = 0, posY = 0, FillColor = Color.Blue, borderWidth = 0, lineWidth = 0, columnWidth = 50, width = 200, height = 100 };
+            foreach (string value in new[] { "0", "100", "100", "100" }) filled.m_data.Value = value;
+            using (Bitmap bitmap = Draw(g => filled.Render(g), 200, 120))
+            {
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(120, 60).ToArgb());
+                for (int x = 0; x < 200; x++) Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(x, 101).ToArgb());
             }
         }
     }

@@ -220,9 +220,11 @@ namespace ThemeEngine
           else if (fontConfig.alignment.index == 2)
             for (int i = m_data.Value.Length - 1; i >= 0; i--)
             {
+              // Each character ends where the one after it starts, so the text ends at posX.
               size = g.MeasureString(m_data.Value[i].ToString(), font);
+              p.X -= size.Width;
               g.DrawString(m_data.Value[i].ToString(), font, brush, p);
-              p.X -= size.Width+ fontConfig.interval;
+              p.X -= fontConfig.interval;
             }
             else if (fontConfig.alignment.index == 1)
             {
@@ -250,12 +252,15 @@ namespace ThemeEngine
         {
           // Gradient direction 0 means a solid color. Values from 1 upward map to
           // LinearGradientMode (direction - 1). The rectangle is shifted left by half the text
-          // width when centered, so it covers the drawn text.
+          // width when centered, and by the whole width when right-aligned, so it covers the drawn
+          // text. The brush of the previous frame is disposed before it is replaced.
           if (fontConfig.GrDirection > 0 && !string.IsNullOrEmpty(m_data.Value))
           {
             var textSize = g.MeasureString(m_data.Value, font);
             RectangleF rect = new RectangleF(new PointF(posX, posY), textSize);
             if (format.Alignment == StringAlignment.Center) rect.X -= textSize.Width / 2;
+            else if (format.Alignment == StringAlignment.Far) rect.X -= textSize.Width;
+            brush?.Dispose();
             brush = new LinearGradientBrush(rect, fontConfig.color, fontConfig.GrColor, (LinearGradientMode)(fontConfig.GrDirection - 1));
           }
 
@@ -318,10 +323,9 @@ namespace ThemeEngine
 
               g.DrawImage(bimg, posX - bimg.Width / 2, posY, bimg.Width, bimg.Height);
             }
-            else if (str.Contains("PUMP"))
+            else if (str.Contains("PUMP") && d3Cache != null && d3Cache.D3TextCache.ContainsKey("PUMPLIANLI"))
             {
-              // Any label containing PUMP uses a single fixed cache image. This path assumes
-              // d3Cache is non-null.
+              // Any label containing PUMP uses a single fixed cache image, when the cache has it.
               var bimg = d3Cache.D3TextCache["PUMPLIANLI"];
 
               g.DrawImage(bimg, posX - bimg.Width / 2, posY, bimg.Width, bimg.Height);
@@ -622,7 +626,8 @@ namespace ThemeEngine
       format.SetMeasurableCharacterRanges(ranges);
       regions = g.MeasureCharacterRanges(text, font, new RectangleF(0, 0, float.MaxValue, float.MaxValue), format);
 
-      return regions[0].GetBounds(g);
+      using (regions[0])
+        return regions[0].GetBounds(g);
     }
     private float GetPreciseTopOffset(Graphics g, Font font, string text)
     {
@@ -706,10 +711,16 @@ namespace ThemeEngine
       return item;
     }
 
+    /// <summary>
+    /// A family from FontFamilyCaches is shared by every item that uses it, so it stays.
+    /// </summary>
     public virtual void Dispose()
     {
       font?.Dispose();
-      fontConfig?.font?.Dispose();
+      brush?.Dispose();
+      format?.Dispose();
+      if (fontConfig?.font != null && !ThemeEngine.FontFamilyCaches.ContainsValue(fontConfig.font))
+        fontConfig.font.Dispose();
     }
 
   }

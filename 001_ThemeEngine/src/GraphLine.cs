@@ -204,9 +204,10 @@ namespace ThemeEngine
       {
         //连线
         gp.AddLines(points);
-        if (lineWidth > 0) g.DrawPath(new Pen(LineColor) { Width = lineWidth }, gp);
+        if (lineWidth > 0) using (var pen = new Pen(LineColor) { Width = lineWidth }) g.DrawPath(pen, gp);
 
         //背景
+        gp.Dispose();
         gp = new GraphicsPath();
         if (rollDirection)
         {
@@ -216,14 +217,15 @@ namespace ThemeEngine
         }
         else
         {
-          gp.AddLine(new Point(posX, posY + height), points[points.Length - 1]);
+          gp.AddLine(new Point((int)points[0].X, posY + height), points[0]);
           gp.AddLines(points);
-          gp.AddLine(points[0], new Point((int)points[0].X, posY + height));
+          gp.AddLine(points[points.Length - 1], new Point(posX, posY + height));
         }
         gp.CloseFigure();
-        g.FillPath(new SolidBrush(FillColor), gp);
-        if (borderWidth > 0) g.DrawRectangle(new Pen(BorderColor, borderWidth), posX, posY, width, height);
+        using (var fill = new SolidBrush(FillColor)) g.FillPath(fill, gp);
+        if (borderWidth > 0) using (var pen = new Pen(BorderColor, borderWidth)) g.DrawRectangle(pen, posX, posY, width, height);
       }
+      gp.Dispose();
     }
   }
 }

@@ -42,7 +42,7 @@ namespace ThemeEngine
 		/// <summary>
 		/// 能被删除的主题
 		/// </summary>
-		public bool IsRemovable { get => !isTempTheme; set => isTempTheme = value; }
+		public bool IsRemovable { get => !isTempTheme; set => isTempTheme = !value; }
 		/// <summary>
 		/// 临时主题，调试客户问题主题需要
 		/// </summary>

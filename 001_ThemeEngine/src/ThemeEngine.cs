@@ -118,11 +118,9 @@ namespace ThemeEngine
                         Debug.WriteLine("AddFontMemResourceEx 调用失败。");
                     }
 
+                    // The unmanaged copy is never freed: the collection reads it for as long as
+                    // its families are in use, which is the life of the process.
                     privateFontCollection.AddMemoryFont(fontPtr, binary.Length);
-
-                    // The unmanaged copy is freed only after both registrations have read it. Keep
-                    // any new use of fontPtr above this line.
-                    Marshal.FreeCoTaskMem(fontPtr);
                 }
 
             }
@@ -349,7 +347,7 @@ namespace ThemeEngine
                 modular = modular.ThemeList[0];
             }
 
-            if (modular != null && modular.GraphList != null && modular.GraphList.Count != 0 && updateSet != null && updateSet.FontSets.Count !=0)
+            if (modular != null && modular.GraphList != null && modular.GraphList.Count != 0 && updateSet != null && updateSet.FontSets?.Count !=0)
             {
                 //自定义数据模块
                 if (modular.ModularType == ModularTypes.DataAndTime)
@@ -412,7 +410,7 @@ namespace ThemeEngine
                 if (modular.ModularType == ModularTypes.CustomText)
                 {
                     //修改Text模块
-                    FontSet fontSet = updateSet.FontSets[0];
+                    FontSet fontSet = updateSet.FontSets?[0];
                     var txrgraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
                     for (int i = 0; i < txrgraphs.Count; i++)
                     {
@@ -445,7 +443,7 @@ namespace ThemeEngine
                     var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
                     // FontSets are paired with text items by index. Extra entries on either side
                     // are ignored.
-                    for (int i = 0; i < updateSet.FontSets.Count && i < txtGraphs.Count; i++)
+                    for (int i = 0; i < updateSet.FontSets?.Count && i < txtGraphs.Count; i++)
                     {
                         FontSet fontSet = updateSet.FontSets[i];
                         GraphItem item = txtGraphs[i];
@@ -573,7 +571,7 @@ namespace ThemeEngine
                     //修改Text模块
                     var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
 
-                    for (int i = 0; i < updateSet.FontSets.Count && i < txtGraphs.Count; i++)
+                    for (int i = 0; i < updateSet.FontSets?.Count && i < txtGraphs.Count; i++)
                     {
                         FontSet fontSet = updateSet.FontSets[i];
                         FontConfig fontConfig = txtGraphs[i].fontConfig ?? new FontConfig();
@@ -610,7 +608,7 @@ namespace ThemeEngine
                 {
                     // A wireless update needs exactly four colours, in the order GetModularSetting
                     // produced them. Any other count makes the whole update return null.
-                    if (updateSet.FontSets[0].WireLessColors.Count != 4)
+                    if (updateSet.FontSets?[0].WireLessColors.Count != 4)
                         return null;
 
                     StyleTypes style;
@@ -633,9 +631,9 @@ namespace ThemeEngine
                             { "GPULOAD", "GPULoad"},
                             { "GPUTEMP", "GPUTemperature"},
                         };
-                    // updateSet.DataSource must not be null here, because the dictionary lookup
-                    // throws on a null key. Codes that are not in the map fall back to FanRPM.
-                    if (dic.ContainsKey(updateSet.DataSource))
+                    // A null DataSource, as GetModularSetting gives for a fan sensor, and codes that
+                    // are not in the map fall back to FanRPM.
+                    if (updateSet.DataSource != null && dic.ContainsKey(updateSet.DataSource))
                     {
                         senSorType = (SenSorTypes)Enum.Parse(typeof(SenSorTypes), dic[updateSet.DataSource]);
                     }
@@ -682,7 +680,7 @@ namespace ThemeEngine
                 modular = modular.ThemeList[0];
             }
 
-            if (modular != null && modular.GraphList != null && modular.GraphList.Count != 0 && updateSet != null && updateSet.FontSets.Count != 0)
+            if (modular != null && modular.GraphList != null && modular.GraphList.Count != 0 && updateSet != null && updateSet.FontSets?.Count != 0)
             {
                 //自定义数据模块
                 if (modular.ModularType == ModularTypes.DataAndTime)
@@ -737,7 +735,7 @@ namespace ThemeEngine
                 if (modular.ModularType == ModularTypes.CustomText)
                 {
                     //修改Text模块
-                    FontSet fontSet = updateSet.FontSets[0];
+                    FontSet fontSet = updateSet.FontSets?[0];
                     var txrgraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
                     for (int i = 0; i < txrgraphs.Count; i++)
                     {
@@ -766,7 +764,7 @@ namespace ThemeEngine
                 {
                     //修改Text模块
                     var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
-                    for (int i = 0; i < updateSet.FontSets.Count && i < txtGraphs.Count; i++)
+                    for (int i = 0; i < updateSet.FontSets?.Count && i < txtGraphs.Count; i++)
                     {
                         FontSet fontSet = updateSet.FontSets[i];
                         GraphItem item = txtGraphs[i];
@@ -1008,7 +1006,7 @@ namespace ThemeEngine
                     //修改Text模块
                     var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
 
-                    for (int i = 0; i < updateSet.FontSets.Count && i < txtGraphs.Count; i++)
+                    for (int i = 0; i < updateSet.FontSets?.Count && i < txtGraphs.Count; i++)
                     {
                         FontSet fontSet = updateSet.FontSets[i];
                         FontConfig fontConfig = txtGraphs[i].fontConfig ?? new FontConfig();
@@ -1043,7 +1041,7 @@ namespace ThemeEngine
 
                 if (modular.ModularType == ModularTypes.WireLessLcd)
                 {
-                    if (updateSet.FontSets[0].WireLessColors.Count != 4)
+                    if (updateSet.FontSets?[0].WireLessColors.Count != 4)
                         return null;
 
                     StyleTypes style;
@@ -1064,7 +1062,7 @@ namespace ThemeEngine
                             { "GPULOAD", "GPULoad"},
                             { "GPUTEMP", "GPUTemperature"},
                         };
-                    if (dic.ContainsKey(updateSet.DataSource))
+                    if (updateSet.DataSource != null && dic.ContainsKey(updateSet.DataSource))
                     {
                         senSorType = (SenSorTypes)Enum.Parse(typeof(SenSorTypes), dic[updateSet.DataSource]);
                     }
@@ -1117,6 +1115,8 @@ namespace ThemeEngine
                 SizeF size = g.MeasureString(tempString, font);
                 item.LineHeight = (int)size.Height;
             }
+            bitmap.Dispose();
+            font?.Dispose();
 
         }
         /// <summary>
@@ -1145,6 +1145,8 @@ namespace ThemeEngine
                 customtext.width = int.Parse(Math.Ceiling(size.Width).ToString()) + 32;
                 customtext.height = int.Parse(Math.Ceiling(size.Height).ToString()) + (strArr.Length - 1) * 6 + 32;
             }
+            bitmap.Dispose();
+            font?.Dispose();
         }
 
         /// <summary>

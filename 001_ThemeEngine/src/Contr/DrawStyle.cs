@@ -67,13 +67,13 @@ namespace ThemeEngine.Contr
 					return;
 				}
 				// AddMemoryFont needs unmanaged memory, so the managed bytes are copied into a
-				// block that is freed once both calls return.
+				// block that is never freed: the collection reads it for as long as its fonts are
+				// in use.
 				var intptr = Marshal.AllocCoTaskMem(binary.Length);
 				Marshal.Copy(binary, 0, intptr, binary.Length);
 				var num = 0u;
 				AddFontMemResourceEx(intptr, (uint)binary.Length, IntPtr.Zero, ref num);
 				privateFontCollection.AddMemoryFont(intptr, binary.Length);
-				Marshal.FreeCoTaskMem(intptr);
 			}
 			catch (Exception  e)
 			{
@@ -327,6 +327,7 @@ namespace ThemeEngine.Contr
 						encoderParameters.Param[0] = encoderParams;
 						var encoderInfo = GetEncoderInfo("image/jpeg");
 						stream.Save(memoryStream, encoderInfo, encoderParameters);
+						stream.Dispose();
 						pics.TryAdd(j, memoryStream.ToArray());
 					}
 				}, m);
@@ -726,6 +727,8 @@ namespace ThemeEngine.Contr
 				x = int.Parse(Math.Ceiling((400f - pointF.Width) / 2f).ToString());
 			}
 			g.DrawString(item.Text + item.UnitStr, font, brush, new Point(x, item.Top));
+			font.Dispose();
+			brush.Dispose();
 		}
 
 		public void DrawText(ShapeInfo shapeInfo, DrawingContext dc)
