@@ -104,10 +104,9 @@ namespace slv3.models
             if (ImgLst != null && ImgLst.ContainsKey(index))
             {
                 byte[] buff = ImgLst[index];
-                using (System.IO.MemoryStream ms = new System.IO.MemoryStream(buff))
-                {
-                    return new System.Drawing.Bitmap(ms);
-                }
+                // GDI+ reads the stream for as long as the bitmap lives, so it stays open; a
+                // MemoryStream over the stored bytes holds nothing that needs closing.
+                return new System.Drawing.Bitmap(new System.IO.MemoryStream(buff));
             }
             else return null;
         }
