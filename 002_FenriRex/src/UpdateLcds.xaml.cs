@@ -465,9 +465,9 @@ namespace FenriRex
             catch (Exception)
             {
                 // The text says "Stop" even when a start failed, because both directions share
-                // this handler. The message is shown from the calling thread, which can be a
-                // worker thread.
-                MessageBox.Show(this, "Stop " + serviceName + " Fail!");
+                // this handler. The caller can be a worker thread, so the message is shown on the
+                // window's thread.
+                Dispatcher.Invoke(() => MessageBox.Show(this, "Stop " + serviceName + " Fail!"));
                 return false;
             }
         }
