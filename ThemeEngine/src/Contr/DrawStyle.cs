@@ -69,11 +69,11 @@ namespace ThemeEngine.Contr
 				// AddMemoryFont needs unmanaged memory, so the managed bytes are copied into a
 				// block that is never freed: the collection reads it for as long as its fonts are
 				// in use.
-				var intptr = Marshal.AllocCoTaskMem(binary.Length);
-				Marshal.Copy(binary, 0, intptr, binary.Length);
-				var num = 0u;
-				AddFontMemResourceEx(intptr, (uint)binary.Length, IntPtr.Zero, ref num);
-				privateFontCollection.AddMemoryFont(intptr, binary.Length);
+				var fontPtr = Marshal.AllocCoTaskMem(binary.Length);
+				Marshal.Copy(binary, 0, fontPtr, binary.Length);
+				var fontCount = 0u;
+				AddFontMemResourceEx(fontPtr, (uint)binary.Length, IntPtr.Zero, ref fontCount);
+				privateFontCollection.AddMemoryFont(fontPtr, binary.Length);
 			}
 			catch (Exception  e)
 			{
@@ -319,15 +319,15 @@ namespace ThemeEngine.Contr
 								shapeInfos[1].EndAngle = ((senSorType == SenSorTypes.FanRPM) ? (-90.0 + j * 3.79) : (-90.0 + j * 3.6));
 								break;
 						}
-						var stream = DrawImg(shapeInfos);
+						var bitmap = DrawImg(shapeInfos);
 						var memoryStream = new MemoryStream();
 						// JPEG quality is set to its maximum of 100.
 						var encoderParams = new EncoderParameter(Encoder.Quality, 100L);
 						var encoderParameters = new EncoderParameters(1);
 						encoderParameters.Param[0] = encoderParams;
 						var encoderInfo = GetEncoderInfo("image/jpeg");
-						stream.Save(memoryStream, encoderInfo, encoderParameters);
-						stream.Dispose();
+						bitmap.Save(memoryStream, encoderInfo, encoderParameters);
+						bitmap.Dispose();
 						pics.TryAdd(j, memoryStream.ToArray());
 					}
 				}, m);
@@ -360,17 +360,17 @@ namespace ThemeEngine.Contr
 				// The three-argument FromArgb makes Color2 an opaque copy of the original Color1,
 				// taken before Color1 is replaced below.
 				styleInfo.Color2 = System.Drawing.Color.FromArgb(styleInfo.Color1.R, styleInfo.Color1.G, styleInfo.Color1.B);
-				var item = Utils.RgbToHsb(styleInfo.Color1.R, styleInfo.Color1.G, styleInfo.Color1.B);
+				var hsb = Utils.RgbToHsb(styleInfo.Color1.R, styleInfo.Color1.G, styleInfo.Color1.B);
 				// The hue is shifted by 50, and saturation drops by 50 but is set to 20 whenever
 				// the original saturation is 50 or less.
-				styleInfo.Color1 = Utils.HsbToRgb(item.Item1 + 50f, (item.Item2 > 50f) ? (item.Item2 - 50f) : 20f, item.Item3);
-				styleInfo.BgColor = Utils.HsbToRgb(item.Item1, item.Item2, (item.Item2 > 60f) ? (item.Item2 - 60f) : 20f);
+				styleInfo.Color1 = Utils.HsbToRgb(hsb.Item1 + 50f, (hsb.Item2 > 50f) ? (hsb.Item2 - 50f) : 20f, hsb.Item3);
+				styleInfo.BgColor = Utils.HsbToRgb(hsb.Item1, hsb.Item2, (hsb.Item2 > 60f) ? (hsb.Item2 - 60f) : 20f);
 			}
 			else if (styleType == StyleTypes.Ring2)
 			{
-				var item = Utils.RgbToHsb(styleInfo.Color1.R, styleInfo.Color1.G, styleInfo.Color1.B);
-				styleInfo.Color2 = Utils.HsbToRgb(item.Item1 + 90f, item.Item2, item.Item3);
-				styleInfo.BgColor = Utils.HsbToRgb(item.Item1, item.Item2, (item.Item2 > 70f) ? (item.Item2 - 70f) : 20f);
+				var hsb = Utils.RgbToHsb(styleInfo.Color1.R, styleInfo.Color1.G, styleInfo.Color1.B);
+				styleInfo.Color2 = Utils.HsbToRgb(hsb.Item1 + 90f, hsb.Item2, hsb.Item3);
+				styleInfo.BgColor = Utils.HsbToRgb(hsb.Item1, hsb.Item2, (hsb.Item2 > 70f) ? (hsb.Item2 - 70f) : 20f);
 			}
 		}
 
@@ -539,39 +539,38 @@ namespace ThemeEngine.Contr
 				}
 			};
 			shapeInfo.GradientStops = gradientStopCollection;
-			var shapeInfo2 = shapeInfo;
 			switch (styleType)
 			{
 				case StyleTypes.Ring2:
 					// Twenty blocks match the fixed 18-degree spacing in DrawSplit (20 * 18 =
 					// 360).
-					shapeInfo2.BlockNum = 20;
-					shapeInfo2.StrokeThickness = 32;
-					shapeInfo2.IsRound = false;
+					shapeInfo.BlockNum = 20;
+					shapeInfo.StrokeThickness = 32;
+					shapeInfo.IsRound = false;
 					break;
 				case StyleTypes.Ring4:
-					shapeInfo2.BlockNum = 0;
-					shapeInfo2.Width = 352;
-					shapeInfo2.Height = 352;
-					shapeInfo2.StrokeThickness = 34;
-					shapeInfo2.Left = 24;
-					shapeInfo2.Top = 24;
-					shapeInfo2.IsRound = false;
+					shapeInfo.BlockNum = 0;
+					shapeInfo.Width = 352;
+					shapeInfo.Height = 352;
+					shapeInfo.StrokeThickness = 34;
+					shapeInfo.Left = 24;
+					shapeInfo.Top = 24;
+					shapeInfo.IsRound = false;
 					// FromArgb(0) is fully transparent, so Ring4 draws no background track under
 					// its arc.
-					shapeInfo2.DefColor = System.Drawing.Color.FromArgb(0);
+					shapeInfo.DefColor = System.Drawing.Color.FromArgb(0);
 					break;
 				case StyleTypes.Ring5:
-					shapeInfo2.BlockNum = 0;
-					shapeInfo2.Width = 400;
-					shapeInfo2.Height = 400;
-					shapeInfo2.StrokeThickness = 83;
-					shapeInfo2.IsRound = false;
-					shapeInfo2.Left = 0;
-					shapeInfo2.Top = 0;
+					shapeInfo.BlockNum = 0;
+					shapeInfo.Width = 400;
+					shapeInfo.Height = 400;
+					shapeInfo.StrokeThickness = 83;
+					shapeInfo.IsRound = false;
+					shapeInfo.Left = 0;
+					shapeInfo.Top = 0;
 					break;
 			}
-			return shapeInfo2;
+			return shapeInfo;
 		}
 
 		/// <summary>
@@ -585,21 +584,19 @@ namespace ThemeEngine.Contr
 			if (styleInfo != null && sensor != null && baseInfo != null)
 			{
 				var list = new List<ShapeInfo>();
-				var shapeInfo = new ShapeInfo
+				var topShape = new ShapeInfo
 				{
 					ShapeType = ShapTypes.text,
 					Text = sensor.TopTxt,
 					FontSize = baseInfo.iTopFZ,
 					FontFamily = styleInfo.FontFamily
 				};
-				var flag = styleType == StyleTypes.Ring3;
-				shapeInfo.IsBold = (flag || styleType == StyleTypes.Ring5);
-				shapeInfo.IsLeftCenter = true;
-				shapeInfo.FontColor = styleInfo.FontTopColor;
-				shapeInfo.Top = baseInfo.iTop;
-				shapeInfo.DefColor = System.Drawing.Color.White;
-				var item = shapeInfo;
-				var item2 = new ShapeInfo
+				topShape.IsBold = (styleType == StyleTypes.Ring3 || styleType == StyleTypes.Ring5);
+				topShape.IsLeftCenter = true;
+				topShape.FontColor = styleInfo.FontTopColor;
+				topShape.Top = baseInfo.iTop;
+				topShape.DefColor = System.Drawing.Color.White;
+				var bottomShape = new ShapeInfo
 				{
 					ShapeType = ShapTypes.text,
 					Text = sensor.BottomTxt,
@@ -610,7 +607,7 @@ namespace ThemeEngine.Contr
 					FontColor = styleInfo.FontBottomColor,
 					Top = baseInfo.iBTop
 				};
-				var item3 = new ShapeInfo
+				var mainShape = new ShapeInfo
 				{
 					ShapeType = ShapTypes.text,
 					Text = "0" + sensor.MainUnit,
@@ -621,9 +618,9 @@ namespace ThemeEngine.Contr
 					FontColor = styleInfo.MainFontColor,
 					Top = baseInfo.iMTop
 				};
-				list.Add(item);
-				list.Add(item2);
-				list.Add(item3);
+				list.Add(topShape);
+				list.Add(bottomShape);
+				list.Add(mainShape);
 				return list;
 			}
 			else return null;
@@ -636,7 +633,6 @@ namespace ThemeEngine.Contr
 		/// </summary>
 		public Bitmap DrawImg(List<ShapeInfo> shapeInfos, FontFamily fontFamily = null)
 		{
-			var stopwatch = Stopwatch.StartNew();
 			var renderTargetBitmap = new RenderTargetBitmap(400, 400, 96.0, 96.0, PixelFormats.Pbgra32);
 			var drawingVisual = new DrawingVisual();
 			using (var drawingContext = drawingVisual.RenderOpen())
@@ -665,8 +661,7 @@ namespace ThemeEngine.Contr
 				}
 			}
 			renderTargetBitmap.Render(drawingVisual);
-			var ImgSource = (BitmapSource)renderTargetBitmap;
-			var bitmap = ImageSourceToBitmap(ImgSource);
+			var bitmap = ImageSourceToBitmap(renderTargetBitmap);
 			bitmap.SetResolution(96f, 96f);
 			using (var graphics = Graphics.FromImage(bitmap))
 			{
@@ -675,11 +670,11 @@ namespace ThemeEngine.Contr
 				graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 				graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 				graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
-				foreach (var item2 in shapeInfos)
+				foreach (var item in shapeInfos)
 				{
-					if (item2.ShapeType == ShapTypes.text)
+					if (item.ShapeType == ShapTypes.text)
 					{
-						DrawText(item2, graphics, fontFamily);
+						DrawText(item, graphics, fontFamily);
 					}
 				}
 			}
@@ -718,13 +713,13 @@ namespace ThemeEngine.Contr
 				font = new Font(fontFamily, (float)(item.FontSize / 1.33333), (item.IsBold ? FontStyle.Bold : FontStyle.Regular));
 			}
 			Brush brush = new SolidBrush(item.FontColor);
-			var pointF = g.MeasureString(item.Text + item.UnitStr, font);
+			var textSize = g.MeasureString(item.Text + item.UnitStr, font);
 			var x = item.Left;
 			if (item.IsLeftCenter)
 			{
 				// Centres the text horizontally on the 400-pixel canvas. For example, a width of
 				// 151.2 gives ceil(124.4) = 125.
-				x = int.Parse(Math.Ceiling((400f - pointF.Width) / 2f).ToString());
+				x = (int)Math.Ceiling((400f - textSize.Width) / 2f);
 			}
 			g.DrawString(item.Text + item.UnitStr, font, brush, new Point(x, item.Top));
 			font.Dispose();
@@ -757,13 +752,13 @@ namespace ThemeEngine.Contr
 				var brush = new SolidColorBrush(Color.FromArgb(shapeInfo.FillColor.A, shapeInfo.FillColor.R, shapeInfo.FillColor.G, shapeInfo.FillColor.B));
 				// Ellipses are always centred at 200,200, so Left and Top are ignored. Integer
 				// division halves the size, so an odd width loses half a pixel.
-				dc.DrawEllipse(brush, null, new System.Windows.Point(200.0, 200.0), (double)(shapeInfo.Width / 2), (double)(shapeInfo.Height / 2));
+				dc.DrawEllipse(brush, null, new System.Windows.Point(200.0, 200.0), shapeInfo.Width / 2, shapeInfo.Height / 2);
 			}
 			else
 			{
 				var colorBrush = new SolidColorBrush(Color.FromArgb(shapeInfo.StrokeColor.A, shapeInfo.StrokeColor.R, shapeInfo.StrokeColor.G, shapeInfo.StrokeColor.B));
 				var pen = new System.Windows.Media.Pen(colorBrush, shapeInfo.StrokeThickness);
-				dc.DrawEllipse(null, pen, new System.Windows.Point(200.0, 200.0), (double)(shapeInfo.Width / 2), (double)(shapeInfo.Height / 2));
+				dc.DrawEllipse(null, pen, new System.Windows.Point(200.0, 200.0), shapeInfo.Width / 2, shapeInfo.Height / 2);
 			}
 		}
 
@@ -791,12 +786,12 @@ namespace ThemeEngine.Contr
 			var path = new System.Drawing.Drawing2D.GraphicsPath();
 			path.AddEllipse(5, 5, 390, 390);
 			path.AddEllipse(50, 50, 300, 300);
-			Brush brush = new System.Drawing.Drawing2D.PathGradientBrush(path)
+			var brush = new System.Drawing.Drawing2D.PathGradientBrush(path)
 			{
 				CenterColor = System.Drawing.Color.Red,
 				WrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipY
 			};
-			((System.Drawing.Drawing2D.PathGradientBrush)brush).SurroundColors = new System.Drawing.Color[1]
+			brush.SurroundColors = new System.Drawing.Color[1]
 			{
 				System.Drawing.Color.White
 			};
@@ -820,30 +815,30 @@ namespace ThemeEngine.Contr
 			}
 
 			// With Resolution 1.0 and a start of -90, an end angle of 90 gives 180 segments.
-			var num1 = (int)Math.Floor(Math.Abs((shapeInfo.EndAngle - shapeInfo.StartAngle) / shapeInfo.Resolution));
-			var multiSegmentColorList = GetMultiSegmentColorListNew(shapeInfo.GradientStops, num1);
-			int num2 = shapeInfo.EndAngle > shapeInfo.StartAngle ? 1 : 0;
-			var num3 = (num2 == 1) ? shapeInfo.Resolution : -shapeInfo.Resolution;
+			var segmentCount = (int)Math.Floor(Math.Abs((shapeInfo.EndAngle - shapeInfo.StartAngle) / shapeInfo.Resolution));
+			var multiSegmentColorList = GetMultiSegmentColorListNew(shapeInfo.GradientStops, segmentCount);
+			int sweepFlag = shapeInfo.EndAngle > shapeInfo.StartAngle ? 1 : 0;
+			var step = (sweepFlag == 1) ? shapeInfo.Resolution : -shapeInfo.Resolution;
 			// The radii measure to the middle of the stroke. For the base circle, (380 - 52) / 2 =
 			// 164. The centre is then Left + radius + half the stroke = 10 + 164 + 26 = 200.
-			int strokeThickness = shapeInfo.StrokeThickness / 2;
-			var num4 = (shapeInfo.Width - shapeInfo.StrokeThickness) / 2;
-			var num5 = (shapeInfo.Height - shapeInfo.StrokeThickness) / 2;
-			DrawBackgroundArc(new SolidColorBrush(Color.FromArgb(shapeInfo.DefColor.A, shapeInfo.DefColor.R, shapeInfo.DefColor.G, shapeInfo.DefColor.B)), num4, num5, strokeThickness, shapeInfo.StrokeThickness, dc, shapeInfo);
+			int padding = shapeInfo.StrokeThickness / 2;
+			var majorAxis = (shapeInfo.Width - shapeInfo.StrokeThickness) / 2;
+			var minorAxis = (shapeInfo.Height - shapeInfo.StrokeThickness) / 2;
+			DrawBackgroundArc(new SolidColorBrush(Color.FromArgb(shapeInfo.DefColor.A, shapeInfo.DefColor.R, shapeInfo.DefColor.G, shapeInfo.DefColor.B)), majorAxis, minorAxis, padding, shapeInfo.StrokeThickness, dc, shapeInfo);
 			// At most 360 segments are drawn, so the 360-entry colour list is never overrun.
-			for (var i = 0; i < num1 && i < 360; i++)
+			for (var i = 0; i < segmentCount && i < 360; i++)
 			{
 				// Each segment starts half a degree behind its nominal start so neighbouring
 				// segments overlap and no seam shows.
-				var startAngle = shapeInfo.StartAngle + i * num3 + (num3 > 0 ? -.5 : .5);
-				var endAngle = num3 > 0 ? Math.Min(shapeInfo.StartAngle + (i + 1) * num3, shapeInfo.EndAngle) : Math.Max(shapeInfo.StartAngle + (i + 1) * num3, shapeInfo.EndAngle);
-				var pointOnEllipse = GetPointOnEllipse(num4, num5, startAngle);
-				var pointOnEllipse2 = GetPointOnEllipse(num4, num5, endAngle);
+				var startAngle = shapeInfo.StartAngle + i * step + (step > 0 ? -.5 : .5);
+				var endAngle = step > 0 ? Math.Min(shapeInfo.StartAngle + (i + 1) * step, shapeInfo.EndAngle) : Math.Max(shapeInfo.StartAngle + (i + 1) * step, shapeInfo.EndAngle);
+				var pointOnEllipse = GetPointOnEllipse(majorAxis, minorAxis, startAngle);
+				var pointOnEllipse2 = GetPointOnEllipse(majorAxis, minorAxis, endAngle);
 				pointOnEllipse.X += shapeInfo.Left;
 				pointOnEllipse.Y += shapeInfo.Top;
 				pointOnEllipse2.X += shapeInfo.Left;
 				pointOnEllipse2.Y += shapeInfo.Top;
-				var geometry = Geometry.Parse("M" + (pointOnEllipse.X + num4 + strokeThickness).ToString(CultureInfo.InvariantCulture) + "," + (pointOnEllipse.Y + num5 + strokeThickness).ToString(CultureInfo.InvariantCulture) + " " + $"A{num4},{num5} " + $"0,0,{num2} " + (pointOnEllipse2.X + num4 + strokeThickness).ToString(CultureInfo.InvariantCulture) + "," + (pointOnEllipse2.Y + num5 + strokeThickness).ToString(CultureInfo.InvariantCulture));
+				var geometry = Geometry.Parse("M" + (pointOnEllipse.X + majorAxis + padding).ToString(CultureInfo.InvariantCulture) + "," + (pointOnEllipse.Y + minorAxis + padding).ToString(CultureInfo.InvariantCulture) + " " + $"A{majorAxis},{minorAxis} " + $"0,0,{sweepFlag} " + (pointOnEllipse2.X + majorAxis + padding).ToString(CultureInfo.InvariantCulture) + "," + (pointOnEllipse2.Y + minorAxis + padding).ToString(CultureInfo.InvariantCulture));
 				var pen = new Pen(new SolidColorBrush(GetWpfColor(multiSegmentColorList[i])), shapeInfo.StrokeThickness);
 				// Near a full turn, round caps would overlap where the arc meets its own start, so
 				// all caps are flat. Otherwise only the first and last segments get round caps,
@@ -859,7 +854,7 @@ namespace ThemeEngine.Contr
 					{
 						pen.StartLineCap = (shapeInfo.IsRound ? PenLineCap.Round : PenLineCap.Flat);
 					}
-					else if (i == num1 - 1)
+					else if (i == segmentCount - 1)
 					{
 						pen.EndLineCap = (shapeInfo.IsRound ? PenLineCap.Round : PenLineCap.Flat);
 					}
@@ -868,7 +863,7 @@ namespace ThemeEngine.Contr
 			}
 			if (shapeInfo.BlockNum > 0)
 			{
-				DrawSplit(shapeInfo.BlockNum, num4, num5, strokeThickness, shapeInfo.StrokeThickness, dc, new SolidColorBrush(Colors.Black), shapeInfo);
+				DrawSplit(shapeInfo.BlockNum, majorAxis, minorAxis, padding, shapeInfo.StrokeThickness, dc, new SolidColorBrush(Colors.Black), shapeInfo);
 			}
 		}
 
@@ -879,9 +874,9 @@ namespace ThemeEngine.Contr
 				// Black gaps are placed every 18 degrees from the top. Each gap is 1.5 degrees
 				// wide and centred on a boundary, for example from -90.75 to -89.25.
 				var angle = -90.75 + 18.0 * i;
-				var num = angle + 1.5;
+				var endAngle = angle + 1.5;
 				var pointOnEllipse = GetPointOnEllipse(majorAxis, minorAxis, angle);
-				var pointOnEllipse2 = GetPointOnEllipse(majorAxis, minorAxis, num);
+				var pointOnEllipse2 = GetPointOnEllipse(majorAxis, minorAxis, endAngle);
 				pointOnEllipse.X += shapeInfo.Left;
 				pointOnEllipse.Y += shapeInfo.Top;
 				pointOnEllipse2.X += shapeInfo.Left;
@@ -898,10 +893,10 @@ namespace ThemeEngine.Contr
 		/// </summary>
 		public static void DrawBackgroundArc(SolidColorBrush colorBrush, double majorAxis, double minorAxis, double padding, double StrokeThickness, DrawingContext drawingContext, ShapeInfo shapeInfo)
 		{
-			var num1 = -90;
-			var num2 = 269.9;
-			var pointOnEllipse = GetPointOnEllipse(majorAxis, minorAxis, num1);
-			var pointOnEllipse2 = GetPointOnEllipse(majorAxis, minorAxis, num2);
+			var startAngle = -90;
+			var endAngle = 269.9;
+			var pointOnEllipse = GetPointOnEllipse(majorAxis, minorAxis, startAngle);
+			var pointOnEllipse2 = GetPointOnEllipse(majorAxis, minorAxis, endAngle);
 			pointOnEllipse.X += shapeInfo.Left;
 			pointOnEllipse.Y += shapeInfo.Top;
 			pointOnEllipse2.X += shapeInfo.Left;
@@ -941,15 +936,15 @@ namespace ThemeEngine.Contr
 		public static List<System.Drawing.Color> GetSingleSegmentColorList(System.Drawing.Color startColor, System.Drawing.Color endColor, int count, bool isIncludingEndColor = false)
 		{
 			var list = new List<System.Drawing.Color>();
-			var num = endColor.A - startColor.A;
-			var num2 = endColor.R - startColor.R;
-			var num3 = endColor.G - startColor.G;
-			var num4 = endColor.B - startColor.B;
+			var deltaA = endColor.A - startColor.A;
+			var deltaR = endColor.R - startColor.R;
+			var deltaG = endColor.G - startColor.G;
+			var deltaB = endColor.B - startColor.B;
 			for (var i = 0; i < count; i++)
 			{
 				// The step divides by count. With isIncludingEndColor it divides by count - 1, so
 				// the last entry reaches endColor exactly.
-				var color = System.Drawing.Color.FromArgb((byte)(startColor.A + (int)((double)i / (double)(isIncludingEndColor ? (count - 1) : count) * (double)num)), (byte)(startColor.R + (int)((double)i / (double)(isIncludingEndColor ? (count - 1) : count) * (double)num2)), (byte)(startColor.G + (int)((double)i / (double)(isIncludingEndColor ? (count - 1) : count) * (double)num3)), (byte)(startColor.B + (int)((double)i / (double)(isIncludingEndColor ? (count - 1) : count) * (double)num4)));
+				var color = System.Drawing.Color.FromArgb((byte)(startColor.A + (int)((double)i / (isIncludingEndColor ? (count - 1) : count) * deltaA)), (byte)(startColor.R + (int)((double)i / (isIncludingEndColor ? (count - 1) : count) * deltaR)), (byte)(startColor.G + (int)((double)i / (isIncludingEndColor ? (count - 1) : count) * deltaG)), (byte)(startColor.B + (int)((double)i / (isIncludingEndColor ? (count - 1) : count) * deltaB)));
 				list.Add(color);
 			}
 			return list;
@@ -977,45 +972,44 @@ namespace ThemeEngine.Contr
 
 		public static List<System.Drawing.Color> GetMultiSegmentColorList(GradientStopCollection gradientStopCollection, int totalCount)
 		{
-			var list = new List<int>();
-			var list2 = new List<System.Drawing.Color>();
+			var indices = new List<int>();
+			var colors = new List<System.Drawing.Color>();
 			IOrderedEnumerable<GradientStop> source = from a in gradientStopCollection
 													  orderby a.Offset
 													  select a;
 			foreach (var item in source)
 			{
-				list2.Add(GetDrawingColor(item.Color));
-				var num = Math.Max(0.0, item.Offset);
-				num = Math.Min(1.0, item.Offset);
+				colors.Add(GetDrawingColor(item.Color));
+				var offset = Math.Max(0.0, item.Offset);
+				offset = Math.Min(1.0, item.Offset);
 				// Maps each offset to a colour index. With totalCount 360, offset 0.5 gives 180.
-				list.Add((int)((double)totalCount * num));
+				indices.Add((int)(totalCount * offset));
 			}
 			// Pads with copies of the first and last colours so the indices always run from 0 to
 			// totalCount.
-			if (list.First() != 0)
+			if (indices.First() != 0)
 			{
-				list.Insert(0, 0);
-				list2.Insert(0, list2.First());
+				indices.Insert(0, 0);
+				colors.Insert(0, colors.First());
 			}
-			if (list.Last() != totalCount)
+			if (indices.Last() != totalCount)
 			{
-				list.Add(totalCount);
-				list2.Add(list2.Last());
+				indices.Add(totalCount);
+				colors.Add(colors.Last());
 			}
-			var list3 = new List<System.Drawing.Color>();
+			var segmentColors = new List<System.Drawing.Color>();
 			var i = 0;
 			var count = 0;
 
-			for (; i < list.Count - 1; i++)
+			for (; i < indices.Count - 1; i++)
 			{
-				count = list[i + 1] - list[i];
+				count = indices[i + 1] - indices[i];
 				// Only the final segment includes its end colour. Earlier segments stop one step
 				// short, so shared stop colours are not repeated.
-				var singleSegmentColorList = GetSingleSegmentColorList(list2[i], list2[i + 1], count, i == list.Count - 2);
-				list3.AddRange(singleSegmentColorList);
+				var singleSegmentColorList = GetSingleSegmentColorList(colors[i], colors[i + 1], count, i == indices.Count - 2);
+				segmentColors.AddRange(singleSegmentColorList);
 			}
-			List<System.Drawing.Color> result = list3;
-			return result;
+			return segmentColors;
 		}
 
 		public static double GetRadian(double angle)
