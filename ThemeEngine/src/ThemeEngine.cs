@@ -359,10 +359,10 @@ namespace ThemeEngine
                         FontSet fontSet = updateSet.FontSets[0];
 
                         //修改Data模块
-                        var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Data");
-                        if (txtGraphs != null && txtGraphs.Count() > 0)
+                        var dataGraphs = modular.GraphList.Where(o => o.TypeName == "Data");
+                        if (dataGraphs != null && dataGraphs.Count() > 0)
                         {
-                            foreach (var item in txtGraphs)
+                            foreach (var item in dataGraphs)
                             {
                                 // The cached brush is cleared so it is rebuilt with the new
                                 // colours.
@@ -385,10 +385,10 @@ namespace ThemeEngine
                             }
                         }
                         //修改Text模块
-                        var txrgraphs2 = modular.GraphList.Where(o => o.TypeName == "Text").ToList();
-                        for (int i = 0; i < txrgraphs2.Count; i++)
+                        var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text").ToList();
+                        for (int i = 0; i < txtGraphs.Count; i++)
                         {
-                            GraphItem item = txrgraphs2[i];
+                            GraphItem item = txtGraphs[i];
                             item.brush = null;
                             FontConfig fontConfig = item.fontConfig ?? new FontConfig();
 
@@ -411,10 +411,10 @@ namespace ThemeEngine
                 {
                     //修改Text模块
                     FontSet fontSet = updateSet.FontSets?[0];
-                    var txrgraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
-                    for (int i = 0; i < txrgraphs.Count; i++)
+                    var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
+                    for (int i = 0; i < txtGraphs.Count; i++)
                     {
-                        GraphItem item = txrgraphs[i];
+                        GraphItem item = txtGraphs[i];
                         item.brush = null;
                         FontConfig fontConfig = item.fontConfig ?? new FontConfig();
 
@@ -690,10 +690,10 @@ namespace ThemeEngine
                         FontSet fontSet = updateSet.FontSets[0];
 
                         //修改Data模块
-                        var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Data");
-                        if (txtGraphs != null)
+                        var dataGraphs = modular.GraphList.Where(o => o.TypeName == "Data");
+                        if (dataGraphs != null)
                         {
-                            foreach (var item in txtGraphs)
+                            foreach (var item in dataGraphs)
                             {
                                 item.brush = null;
                                 FontConfig fontConfig = item.fontConfig ?? new FontConfig();
@@ -710,10 +710,10 @@ namespace ThemeEngine
                             }
                         }
                         //修改Text模块
-                        var txrgraphs2 = modular.GraphList.Where(o => o.TypeName == "Text").ToList();
-                        for (int i = 0; i < txrgraphs2.Count; i++)
+                        var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text").ToList();
+                        for (int i = 0; i < txtGraphs.Count; i++)
                         {
-                            GraphItem item = txrgraphs2[i];
+                            GraphItem item = txtGraphs[i];
                             item.brush = null;
                             FontConfig fontConfig = item.fontConfig ?? new FontConfig();
 
@@ -736,10 +736,10 @@ namespace ThemeEngine
                 {
                     //修改Text模块
                     FontSet fontSet = updateSet.FontSets?[0];
-                    var txrgraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
-                    for (int i = 0; i < txrgraphs.Count; i++)
+                    var txtGraphs = modular.GraphList.Where(o => o.TypeName == "Text" || o.TypeName == "StaticText").ToList();
+                    for (int i = 0; i < txtGraphs.Count; i++)
                     {
-                        GraphItem item = txrgraphs[i];
+                        GraphItem item = txtGraphs[i];
                         item.brush = null;
                         FontConfig fontConfig = item.fontConfig ?? new FontConfig();
 
@@ -1136,14 +1136,13 @@ namespace ThemeEngine
                 string tempString = strArr.OrderByDescending(o => o.Length).First();
                 SizeF size = g.MeasureString(tempString, font);
 
-                GraphItem graphTex;
                 // The line height goes on the first text item, whichever item was measured.
-                graphTex = customtext.GraphList.FirstOrDefault(o => o.TypeName == "Text" || o.TypeName == "StaticText");
+                GraphItem graphTex = customtext.GraphList.FirstOrDefault(o => o.TypeName == "Text" || o.TypeName == "StaticText");
                 if (graphTex != null)
                     graphTex.LineHeight = (int)size.Height;
                 
-                customtext.width = int.Parse(Math.Ceiling(size.Width).ToString()) + 32;
-                customtext.height = int.Parse(Math.Ceiling(size.Height).ToString()) + (strArr.Length - 1) * 6 + 32;
+                customtext.width = (int)Math.Ceiling(size.Width) + 32;
+                customtext.height = (int)Math.Ceiling(size.Height) + (strArr.Length - 1) * 6 + 32;
             }
             bitmap.Dispose();
             font?.Dispose();
@@ -1213,14 +1212,13 @@ namespace ThemeEngine
                 item.m_data.Value = "0";
                 item.ZoomRate = 0.75f;
                 graphs.Add(item);
-                Theme Modular = new Theme
+                return new Theme
                 {
                     ThemeType = ThemeTypes.Modulars,
                     width = 300,
                     height = 300,
                     GraphList = graphs
                 };
-                return Modular;
             }
             catch (Exception)
             {
