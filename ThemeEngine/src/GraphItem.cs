@@ -20,7 +20,7 @@ namespace ThemeEngine
     /// One lock shared by every instance, so only one item renders at a time across the whole
     /// theme.
     /// </summary>
-    private static object obj = new object();
+    private static object lockobj = new object();
 
     public bool hide { get; set; }
 
@@ -133,7 +133,7 @@ namespace ThemeEngine
     {
       // Render3D already holds this lock when it falls back to Render; C# monitors are reentrant,
       // so the nested lock does not deadlock.
-      lock (obj)
+      lock (lockobj)
       {
         // Runs first so TIME/DATE/DAY/APM values are current before they are measured or drawn.
         GetDateTimeData();
@@ -300,7 +300,7 @@ namespace ThemeEngine
     public virtual void Render3D(Graphics g, D3Cache _d3Cache ,string mName)
     {
       d3Cache = _d3Cache;
-      lock (obj)
+      lock (lockobj)
       {
         GetDateTimeData();
         if (TypeName == "Text" || TypeName == "StaticText")
@@ -620,11 +620,9 @@ namespace ThemeEngine
     private RectangleF GetActualCharacterBounds(Graphics g, string text, Font font, StringFormat format)
     {
       CharacterRange[] ranges = { new CharacterRange(0, text.Length) };
-      Region[] regions = new Region[1];
-
       // This changes the caller's StringFormat and leaves the measurable range set afterward.
       format.SetMeasurableCharacterRanges(ranges);
-      regions = g.MeasureCharacterRanges(text, font, new RectangleF(0, 0, float.MaxValue, float.MaxValue), format);
+      Region[] regions = g.MeasureCharacterRanges(text, font, new RectangleF(0, 0, float.MaxValue, float.MaxValue), format);
 
       using (regions[0])
         return regions[0].GetBounds(g);

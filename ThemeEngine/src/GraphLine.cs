@@ -147,10 +147,10 @@ namespace ThemeEngine
     {
       m_data.DataQueue = new Queue<string>();
       int len= width / columnWidth;
-      double[] intrri = new double[] { 0.1, 0.2, 0.2, 0.3, 0.2, 0.1, 0.1, 0.3, 0.6, 0.9, 1.0, 1.0, 1.0, 0.8, 0.6, 0.6, 0.5, 0.3, 0.3 };
+      double[] wave = new double[] { 0.1, 0.2, 0.2, 0.3, 0.2, 0.1, 0.1, 0.3, 0.6, 0.9, 1.0, 1.0, 1.0, 0.8, 0.6, 0.6, 0.5, 0.3, 0.3 };
       for (int i = 0; i < len+1; i++)
       {
-        m_data.DataQueue.Enqueue(((maxValue *intrri[i%intrri.Length])).ToString());
+        m_data.DataQueue.Enqueue(((maxValue *wave[i%wave.Length])).ToString());
       }
     }
 
@@ -165,7 +165,7 @@ namespace ThemeEngine
       if (M_Data.MaxVals.ContainsKey(m_data.DataName))
       {
         // A per-data-name maximum overrides the configured one on every frame.
-        maxValue = float.Parse((M_Data.MaxVals[m_data.DataName]).ToString());
+        maxValue = M_Data.MaxVals[m_data.DataName];
         coefficient = height / maxValue;
       }
 

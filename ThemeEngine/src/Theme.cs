@@ -401,7 +401,7 @@ namespace ThemeEngine
                 string[] arr = this.videoPath.Split('\\');
                 if (arr.Length > 0)
                 {
-                    this.videoPath = path + arr[(this.videoPath.Split('\\')).Length - 1];
+                    this.videoPath = path + arr[arr.Length - 1];
                 }
             }
         }
@@ -478,10 +478,9 @@ namespace ThemeEngine
         {
             lock (lockobj)
             {
-                object obj = Utils.ReadInfo(path);//读取
                 // The cast throws InvalidCastException if the file holds anything other than a
                 // Theme.
-                Theme newTheme = (Theme)obj;
+                Theme newTheme = (Theme)Utils.ReadInfo(path);//读取
                 // The stored path is replaced by the actual read location, so a later Save()
                 // without arguments writes back to this file even if the theme was moved.
                 newTheme.themePath = path;//路径
@@ -543,13 +542,13 @@ namespace ThemeEngine
             item.ThemeList = new List<Theme>();
             if (this.GraphList != null)
             {
-                foreach (GraphItem img in this.GraphList)
-                    item.GraphList.Add((GraphItem)img.Clone());
+                foreach (GraphItem graph in this.GraphList)
+                    item.GraphList.Add(graph.Clone());
             }
             if (this.ThemeList != null && this.ThemeList.Count > 0)
             {
-                foreach (Theme img in this.ThemeList)
-                    item.ThemeList.Add((Theme)img.Clone());
+                foreach (Theme child in this.ThemeList)
+                    item.ThemeList.Add((Theme)child.Clone());
             }
             return item;
         }
